@@ -135,7 +135,7 @@ public class Ads : MonoBehaviour, IRewardedVideoAdListener, INonSkippableVideoAd
 	/// Persists the countdown so interstitial pacing survives restarts.
 	/// </summary>
 	void OnApplicationQuit () {
-		PlayerPrefs.SetInt ("Interstitial", interstitial_counter);
+		PlayerPrefs.SetInt ("Interstitial" + SaveLoadManager.save_version, interstitial_counter);
 		PlayerPrefs.Save ();
 	}
 	/// <summary>

@@ -35,7 +35,7 @@ public class CoinsTest : MonoBehaviour {
 		set {
 			_coins = value;
 			coins_text.text = _coins.ToString ();
-			PlayerPrefs.SetInt ("Coins1", coins);
+			PlayerPrefs.SetInt ("Coins" + SaveLoadManager.save_version, coins);
 		}
 	}
 

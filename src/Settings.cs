@@ -1,7 +1,7 @@
 using UnityEngine;
 
 public class Settings : MonoBehaviour {
-    public enum Setting { SOUND, MUSIC, EFFECTS, VIBRATION };
+    public enum Setting { SOUNDS, MUSIC, EFFECTS, VIBRATION };
 
     /// <summary>
     /// Static, so these values are shared across scenes and every instance.

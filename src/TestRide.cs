@@ -53,10 +53,10 @@ public class TestRide : MonoBehaviour {
     public void EndTestRide() {
         music_controller.ChangeTrack(music_controller.menu_music);
         testing = false;
-        foreach (Car c in cars) {
+        foreach (Car c in game_manager.cars) {
             Destroy(c.gameObject);
         }
-        cars.Clear();
+        game_manager.cars.Clear();
         game_manager.win_screen.SetActive(false);
         game_manager.gameplay.SetActive(false);
         game_manager.garage_screen.SetActive(true);
