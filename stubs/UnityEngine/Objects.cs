@@ -132,11 +132,6 @@ namespace UnityEngine
             return c;
         }
 
-        public T AddComponent<T>() where T : Component
-        {
-            return (T)AddComponent(typeof(T));
-        }
-
         public bool activeSelf { get { return active; } }
 
         public bool activeInHierarchy
