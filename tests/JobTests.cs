@@ -36,6 +36,10 @@ public class JobTests : GameTest
     public void ProgressIsSavedOnQuitAndLoadedOnStart()
     {
         Coins = 10000;
+        DateTime clock = DateTime.Now.AddMinutes(-1);
+        clock = clock.AddTicks(-(clock.Ticks % TimeSpan.TicksPerSecond));
+        Get<Fuel>().fuel = 2;
+        Get<Fuel>().last_synced_time = clock;
         Run("Garage.Right");
         BuyCar();
         Run("Garage.Choose", "click engine_item/button", "Garage.ChooseColor 1", "click color_buy_button",
@@ -54,7 +58,8 @@ public class JobTests : GameTest
         Assert.Equal(1, garage.cars[1].chosen_color);
         Assert.Equal(new[] { true, true, false, false, false, false }, Get<TrackChoose>().tracks.Select(t => t.unlocked));
         Assert.Equal(4, Get<Fuel>().max_fuel);
-        Assert.Equal(3, Get<Fuel>().fuel);
+        Assert.Equal(2, Get<Fuel>().fuel);
+        Assert.Equal(clock, Get<Fuel>().last_synced_time);
         Assert.False(Settings.music);
         Assert.Equal("<color=#fefefe>ON</color> <color=#ef7f1a>OFF</color>", Text("music/Text"));
     }
@@ -135,7 +140,11 @@ public class JobTests : GameTest
     {
         Run("GameManager.TrackChooseScreen", "click race_button");
         Assert.True(Shown("lobby_screen"));
-        Run("tap 30 18");
+        // Whatever the lobby's 2 to 5 seconds, the race is on 9.5 seconds in.
+        Run("tap 30 9.5");
+        Assert.True(int.Parse(Text("gameplay/speed").Split(' ')[0]) > 200);
+        Assert.Equal(Get<GameManager>().local_car.transform.position.x, Camera.main.transform.parent.position.x, 2);
+        Run("tap 30 8.5");
         Assert.True(Shown("win_screen"));
         Assert.Equal("1st", Text("place_text"));
         Assert.Equal(4, Get<GameManager>().cars.Count);
