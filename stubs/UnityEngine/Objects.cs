@@ -11,8 +11,6 @@ namespace UnityEngine
 {
     public class Object
     {
-        internal bool destroyed;
-
         /// <summary>
         /// Clones the object with its children and components, as a new root at the original's
         /// position; component fields that point inside the original point at the clone's parts.
@@ -106,6 +104,7 @@ namespace UnityEngine
     {
         public string name;
         internal bool active = true;
+        internal bool destroyed;
         internal List<Component> components = new List<Component>();
         public Transform transform;
 
