@@ -373,6 +373,9 @@ public static class Program
 
     static void Show()
     {
+        Transform manager = Find("GameManager").transform;
+        Console.WriteLine("screens: " + string.Join(" ", Enumerable.Range(0, manager.childCount).Select(manager.GetChild)
+            .Where(t => t.gameObject.activeSelf).Select(t => t.gameObject.name)));
         foreach (GameObject go in Host.Tree(null, true))
         {
             Text text = go.GetComponent<Text>();
