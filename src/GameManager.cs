@@ -462,16 +462,18 @@ public class GameManager : MonoBehaviour
 					fuel_component.UpdateFuel();
 					lobby_screen.SetActive(false);
 					win_screen.SetActive(false);
-					gameplay.SetActive(false);
 					garage_screen.SetActive(true);
 					main_menu.SetActive(true);
 					menu_GUI.SetActive(true);
 					// Stopped before FinishRace, which calls UpdateFuel again.
 					StopCoroutine(fuel_component.fuel_regen_thread);
+					// The lobby wait, countdown and results of the abandoned race end here.
+					StopAllCoroutines();
+					started = false;
 					track_choose_screen.SetActive(false);
-					// FinishRace reads local_car's position for achievements; cars were already
-					// destroyed above and the list cleared, so that read depends on local_car
-					// still being usable here.
+					// gameplay is left active for FinishRace, which reads local_car's position for
+					// achievements only after a race; Unity destroys the cars at the end of the
+					// frame, so it is still readable. FinishRace hides gameplay.
 					FinishRace();
 					socket.Close();
 				}
@@ -508,15 +510,18 @@ public class GameManager : MonoBehaviour
 
 	public void FinishRace()
 	{
-		PlayGamesPlatform.Instance.IncrementAchievement("YOUR_ACHIEVEMENT_ID_1", Mathf.RoundToInt(local_car.transform.position.x), (_success) => { });
-		// Distance scaled by 10, so 257 units rounds to 257 and adds 25 steps.
-		PlayGamesPlatform.Instance.IncrementAchievement("YOUR_ACHIEVEMENT_ID_2",
-				(int)(Mathf.Round(local_car.transform.position.x) / 10),
-				(_success) => { });
-		PlayGamesPlatform.Instance.IncrementAchievement("YOUR_ACHIEVEMENT_ID_3",
-				(int)(Mathf.Round(local_car.transform.position.x) / 10), (_success) => { });
-		Social.ReportScore(Mathf.RoundToInt(local_car.transform.position.x), "YOUR_LEADERBOARD_ID_1", (_success) => { });
-		Social.ReportScore(local_car.fastest_tap, "YOUR_LEADERBOARD_ID_2", (_b) => { });
+		if (gameplay.activeSelf)
+		{
+			PlayGamesPlatform.Instance.IncrementAchievement("YOUR_ACHIEVEMENT_ID_1", Mathf.RoundToInt(local_car.transform.position.x), (_success) => { });
+			// Distance scaled by 10, so 257 units rounds to 257 and adds 25 steps.
+			PlayGamesPlatform.Instance.IncrementAchievement("YOUR_ACHIEVEMENT_ID_2",
+					(int)(Mathf.Round(local_car.transform.position.x) / 10),
+					(_success) => { });
+			PlayGamesPlatform.Instance.IncrementAchievement("YOUR_ACHIEVEMENT_ID_3",
+					(int)(Mathf.Round(local_car.transform.position.x) / 10), (_success) => { });
+			Social.ReportScore(Mathf.RoundToInt(local_car.transform.position.x), "YOUR_LEADERBOARD_ID_1", (_success) => { });
+			Social.ReportScore(local_car.fastest_tap, "YOUR_LEADERBOARD_ID_2", (_b) => { });
+		}
 		music_controller.ChangeTrack(music_controller.menu_music);
 		coins_controller.ApplyReward();
 		generator.Clear();

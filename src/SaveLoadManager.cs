@@ -69,11 +69,11 @@ public class SaveLoadManager : MonoBehaviour {
             // The stored value is a JSON array with one JsonUtility object per car, in garage
             // order.
             JSONObject j = new JSONObject(cars_info_string);
+            _garage.cars.Clear();
             for (int i = 0; i < j.list.Count; i++) {
                 string obj = j[i].ToString();
                 Garage.GarageCar car_info = JsonUtility.FromJson<Garage.GarageCar>(obj);
-                // Entries are appended, so the list must already exist. Anything already in it
-                // stays in front of the loaded cars.
+                // The list is emptied first, so a reload on resume holds each saved car once.
                 _garage.cars.Add(car_info);
             }
         } else {
@@ -112,6 +112,7 @@ public class SaveLoadManager : MonoBehaviour {
         if (PlayerPrefs.HasKey("Tracks" + save_version)) {
             string tracks_info_string = PlayerPrefs.GetString("Tracks" + save_version);
             JSONObject j = new JSONObject(tracks_info_string);
+            _tracks.tracks.Clear();
             // Reads exactly one track per button, so the saved array must hold at least
             // buttons.Length entries.
             for (int i = 0; i < _tracks.buttons.Length; i++) {

@@ -229,7 +229,8 @@ public class JobTests : GameTest
     [Fact]
     public void PauseInRaceAbandonsItAndResumeReconnects()
     {
-        Run("GameManager.TrackChooseScreen", "click race_button", "wait 9", "pause");
+        Run("GameManager.TrackChooseScreen", "click race_button", "wait 9");
+        Assert.Contains("YOUR_LEADERBOARD_ID_1", Output("pause"));
         Assert.Empty(Get<GameManager>().cars);
         Assert.False(Shown("gameplay"));
         Assert.True(Shown("main_menu"));
@@ -239,6 +240,34 @@ public class JobTests : GameTest
         Run("resume");
         Assert.True(Get<SocketIO.SocketIOComponent>().IsConnected);
         Assert.True(Get<GameManager>().connected);
+        Assert.Equal(5, Get<Garage>().cars.Count);
+        Assert.Equal(6, Get<TrackChoose>().tracks.Count);
+
+        // The abandoned race's countdown and results do not come back.
+        Assert.Equal("screens: line_0 line_1 line_2 line_3 main_menu garage_screen menu_GUI spawn_start day_light",
+            Output("wait 10", "show").Split('\n')[0].Trim());
+        Run("GameManager.TrackChooseScreen", "click track_1");
+        Assert.Equal("<color=#ef7f1a>1500</color> <color=#fefefe>BUY</color>", Text("race_button/Text"));
+
+        // The next race runs its full time.
+        Run("click track_0", "click race_button", "wait 8.5", "tap 12 2");
+        Assert.NotEqual("0 m", Text("gameplay/score_text"));
+    }
+
+    [Fact]
+    public void PauseInLobbyAbandonsItAndNoRaceStartsAfterResume()
+    {
+        Run("GameManager.TrackChooseScreen", "click race_button");
+        string output = Output("pause");
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Pausing", output);
+        Assert.False(Shown("lobby_screen"));
+        Assert.True(Shown("main_menu"));
+        Assert.False(Get<SocketIO.SocketIOComponent>().IsConnected);
+
+        Assert.DoesNotContain("start race", Output("resume", "wait 8"));
+        Assert.False(Shown("gameplay"));
+        Assert.Equal(3, Get<Fuel>().fuel);
     }
 
     [Fact]

@@ -276,6 +276,11 @@ namespace UnityEngine
         {
             routine.stopped = true;
         }
+
+        public void StopAllCoroutines()
+        {
+            Host.coroutines.Where(c => c.owner == this).ToList().ForEach(StopCoroutine);
+        }
     }
 
     public class Coroutine
