@@ -467,8 +467,10 @@ public class GameManager : MonoBehaviour
 					menu_GUI.SetActive(true);
 					// Stopped before FinishRace, which calls UpdateFuel again.
 					StopCoroutine(fuel_component.fuel_regen_thread);
-					// The lobby wait, countdown and results of the abandoned race end here.
+					// The lobby wait, countdown and results of the abandoned race or test ride end here.
 					StopAllCoroutines();
+					test_ride.StopAllCoroutines();
+					test_ride.testing = false;
 					started = false;
 					track_choose_screen.SetActive(false);
 					// gameplay is left active for FinishRace, which reads local_car's position for

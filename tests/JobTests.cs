@@ -271,6 +271,17 @@ public class JobTests : GameTest
     }
 
     [Fact]
+    public void PauseInTestRideEndsItAndNoResultsComeBackAfterResume()
+    {
+        Run("TestRide.StartTestRide 5 0", "wait 4");
+        Assert.DoesNotContain("Exception", Output("pause", "resume", "wait 8"));
+        Assert.False(Get<TestRide>().testing);
+        Assert.False(Shown("win_screen"));
+        Assert.False(Shown("finish_race_stand_by"));
+        Assert.True(Shown("main_menu"));
+    }
+
+    [Fact]
     public void MenuOpensPlayGamesScreensAndMarketAndEscapeQuits()
     {
         string output = Output("GameManager.AchievementsGUI", "GameManager.LeaderboardsGUI", "GameManager.OpenMarket");
