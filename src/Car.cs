@@ -42,6 +42,8 @@ public class Car : MonoBehaviour {
 			if (is_local_player && Input.GetMouseButtonDown (0)) {
 				Tap ();
 			}
+			// Twelve taps per second reaches max_speed; fewer taps scale linearly between
+			// min_speed and max_speed, and more taps pass the top of the range.
 			speed = Mathf.Lerp (KMHtoUPS(min_speed), KMHtoUPS(max_speed), (float)tap_speed / 12);
 			real_speed = Mathf.Lerp (real_speed, speed, Time.deltaTime);
 		} else {
@@ -52,6 +54,8 @@ public class Car : MonoBehaviour {
 		foreach (Transform wheel in wheels){
 			wheel.Rotate(real_speed * 50 , 0f, 0f);
 		}
+		// Every half second the tap count is doubled into taps per second, so tap_speed always
+		// reflects the last 0.5 s window.
 		time -= Time.deltaTime;
 		if (time <= 0f) {
 			tap_speed = count * 2;

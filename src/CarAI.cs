@@ -18,30 +18,7 @@ public class CarAI : Car {
 	}
 
     public override void Update () {
-		if (is_driving) {
-			// Twelve taps per second reaches max_speed; fewer taps scale linearly between
-			// min_speed and max_speed, and more taps pass the top of the range.
-			speed = Mathf.Lerp (KMHtoUPS(min_speed), KMHtoUPS(max_speed), (float)tap_speed / 12);
-			real_speed = Mathf.Lerp (real_speed, speed, Time.deltaTime);
-		} else {
-			speed = 0;
-			real_speed = Mathf.Lerp(real_speed, speed, 5 * Time.deltaTime);
-		}
-
-		foreach (Transform wheel in wheels){
-			wheel.Rotate(real_speed * 50 , 0f, 0f);
-		}
-		// Every half second the tap count is doubled into taps per second, so tap_speed always
-		// reflects the last 0.5 s window.
-		time -= Time.deltaTime;
-		if (time <= 0f) {
-			tap_speed = count * 2;
-			if(count*2 > fastest_tap){
-				fastest_tap = count*2;
-			}
-			count = 0;
-			time = .5f;
-		}
+		base.Update ();
 
 		tap_time -= Time.deltaTime;
 		if (tap_time <= 0f) {
