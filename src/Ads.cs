@@ -100,6 +100,7 @@ public class Ads : MonoBehaviour, IRewardedVideoAdListener, INonSkippableVideoAd
 	/// </summary>
 	public void onRewardedVideoFailedToLoad() {
 		// Called when rewarded video is failed to load
+		reward_video_loaded = false;
 		Appodeal.isLoaded(AD_REWARDED_VIDEO);
 		CustomDebug.PushDebug ("Reward video fail");
 		foreach (GameObject item in reward_video_buttons) {
@@ -154,7 +155,8 @@ public class Ads : MonoBehaviour, IRewardedVideoAdListener, INonSkippableVideoAd
 	public void onNonSkippableVideoFailedToLoad() {
 		// Called when non-skippable video is failed to load
 		CustomDebug.PushDebug ("Nonskip video fail");
-		Appodeal.isLoaded(AD_SKIPPABLE_VIDEO);
+		reward_video_loaded = false;
+		Appodeal.isLoaded(AD_REWARDED_VIDEO);
 		foreach (GameObject item in reward_video_buttons) {
 			item.SetActive (false);
 		}

@@ -81,7 +81,7 @@ public class CoinsTest : MonoBehaviour {
 			coins += 500; 
 			ShowRewardWindow(500);
 		});
-		analytics.LogEvent ("Ads", "Reward", "Fuel", 1);
+		analytics.LogEvent ("Ads", "Reward", "Coins", 1);
 	}
 
 	public void ShowRewardWindow (int _reward) {

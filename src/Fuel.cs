@@ -95,11 +95,11 @@ public class Fuel : MonoBehaviour {
 
 		if (Mathf.FloorToInt ((float)delta_time.TotalMinutes) >= 2) {
 			fuel += Mathf.FloorToInt ((float)delta_time.TotalMinutes / 2);
-			// The sync time resets to now and is persisted under a key that includes the save
-			// version.
-			last_synced_time = DateTime.Now;
+			// The sync time moves on by the whole intervals granted, so the leftover counts toward
+			// the next fuel, and is persisted under a key that includes the save version.
+			last_synced_time = last_synced_time.AddMinutes (Mathf.FloorToInt ((float)delta_time.TotalMinutes / 2) * 2);
 
-			PlayerPrefs.SetString ("Time"+SaveLoadManager.save_version, last_synced_time.ToString ());
+			PlayerPrefs.SetString ("Time"+SaveLoadManager.save_version, last_synced_time.ToString ("o"));
 			PlayerPrefs.Save ();
 		}
 	}

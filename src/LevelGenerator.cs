@@ -15,7 +15,7 @@ public class LevelGenerator : MonoBehaviour {
     }
     /// <summary>
     /// Per road id, a list of scenery kinds. Each kind's next_objects says which indexes may follow
-    /// it. Only id 0 is filled in Start.
+    /// it. Start gives every road id the same three kinds.
     /// </summary>
     List<List<BackgroundObject>> background_objects = new List<List<BackgroundObject>>();
     public GameObject[] road_blocks;
@@ -33,7 +33,10 @@ public class LevelGenerator : MonoBehaviour {
         BackgroundObject desert = new BackgroundObject(new int[] { 0, 1, 2 });
         BackgroundObject woods = new BackgroundObject(new int[] { 0, 2 });
         BackgroundObject swamps = new BackgroundObject(new int[] { 0, 1 });
-        background_objects.Add(new List<BackgroundObject>() { desert, woods, swamps });
+        for (int i = 0; i < road_blocks.Length; i++)
+        {
+            background_objects.Add(new List<BackgroundObject>() { desert, woods, swamps });
+        }
     }
 
     List<GameObject> spawned_objects = new List<GameObject>();

@@ -38,9 +38,12 @@ public class SaveLoadManager : MonoBehaviour {
         #region SaveFuel
         //Time
         if (PlayerPrefs.HasKey("Time" + save_version)) {
-            // Reads the string that Save writes with DateTime.ToString(). With no key, fuel timing
-            // starts from now.
-            _fuel.last_synced_time = System.DateTime.Parse(PlayerPrefs.GetString("Time" + save_version));
+            // Reads the string that Save writes in the round-trip form "o", the same in every
+            // culture; a time saved before in the device's own format is read as before. With no
+            // key, fuel timing starts from now.
+            string time = PlayerPrefs.GetString("Time" + save_version);
+            System.DateTime synced;
+            _fuel.last_synced_time = System.DateTime.TryParseExact(time, "o", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.RoundtripKind, out synced) ? synced : System.DateTime.Parse(time);
         } else {
             _fuel.last_synced_time = System.DateTime.Now;
         }
@@ -167,7 +170,7 @@ public class SaveLoadManager : MonoBehaviour {
             PlayerPrefs.SetInt("Coins" + save_version, _coins.coins);
 
             //Save fuel
-            PlayerPrefs.SetString("Time" + save_version, _fuel.last_synced_time.ToString());
+            PlayerPrefs.SetString("Time" + save_version, _fuel.last_synced_time.ToString("o"));
             PlayerPrefs.SetInt("Fuel" + save_version, _fuel.fuel);
             PlayerPrefs.SetInt("MaxFuel" + save_version, _fuel.max_fuel);
 

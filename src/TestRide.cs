@@ -66,7 +66,7 @@ public class TestRide : MonoBehaviour {
 
     public IEnumerator CountDown() {
         game_manager.race_progress.value = 0;
-        game_manager.race_progress.maxValue = 10;
+        game_manager.race_progress.maxValue = race_time;
         int seconds = 3;
         game_manager.countdown_text.text = seconds.ToString();
         // Shows 3, 2, 1, then GO, one step per second.

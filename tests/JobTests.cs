@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -44,9 +45,21 @@ public class JobTests : GameTest
         BuyCar();
         Run("Garage.Choose", "click engine_item/button", "Garage.ChooseColor 1", "click color_buy_button",
             "Fuel.BuyCap", "GameManager.TrackChooseScreen", "click track_1", "click race_button", "click accept_button",
-            "GameManager.OpenMenu", "click music", "quit");
-        Settings.music = true;
-        Launch();
+            "GameManager.OpenMenu", "click music");
+        // The device's region changes between the session that saves and the one that loads.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("en-GB");
+            Run("quit");
+            Settings.music = true;
+            CultureInfo.CurrentCulture = new CultureInfo("en-US");
+            Launch();
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
 
         Garage garage = Get<Garage>();
         Assert.Equal(10000 - 2500 - 200 - 300 - 500 - 1500, Coins);
@@ -173,6 +186,15 @@ public class JobTests : GameTest
         Run("click get_coins_and_fuel");
         Assert.Equal(1000, Coins);
         Assert.Equal(3, Get<Fuel>().fuel);
+
+        // A later load that fails takes the loaded video away, for either kind of video.
+        Ads ads = Get<Ads>();
+        ads.onRewardedVideoFailedToLoad();
+        Run("CoinsTest.GetCoins");
+        ads.onNonSkippableVideoLoaded();
+        ads.onNonSkippableVideoFailedToLoad();
+        Run("CoinsTest.GetCoins");
+        Assert.Equal(1000, Coins);
     }
 
     [Fact]
@@ -213,7 +235,9 @@ public class JobTests : GameTest
     [Fact]
     public void TestRideRunsAndEnds()
     {
-        Run("TestRide.StartTestRide 2 0");
+        // Scenery on a road other than the first.
+        Get<LevelGenerator>().bg_objects_1 = Get<LevelGenerator>().bg_objects_0;
+        Run("TestRide.StartTestRide 2 1");
         Assert.True(Shown("gameplay"));
         Assert.False(Shown("main_menu"));
         Assert.Equal(4, Get<GameManager>().cars.Count);
