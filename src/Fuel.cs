@@ -94,10 +94,11 @@ public class Fuel : MonoBehaviour {
 		}
 
 		if (Mathf.FloorToInt ((float)delta_time.TotalMinutes) >= 2) {
-			fuel += Mathf.FloorToInt ((float)delta_time.TotalMinutes / 2);
+			int intervals = Mathf.FloorToInt ((float)delta_time.TotalMinutes / 2);
+			fuel += intervals;
 			// The sync time moves on by the whole intervals granted, so the leftover counts toward
 			// the next fuel, and is persisted under a key that includes the save version.
-			last_synced_time = last_synced_time.AddMinutes (Mathf.FloorToInt ((float)delta_time.TotalMinutes / 2) * 2);
+			last_synced_time = last_synced_time.AddMinutes (intervals * 2);
 
 			PlayerPrefs.SetString ("Time"+SaveLoadManager.save_version, last_synced_time.ToString ("o"));
 			PlayerPrefs.Save ();
