@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -7,7 +6,6 @@ using UnityEngine.UI;
 public class TestRide : MonoBehaviour {
     private GameManager game_manager;
     public bool testing;
-    private List<Car> cars = new List<Car>();
     private MusicController music_controller;
     private LevelGenerator generator;
     public Slider race_progress;
