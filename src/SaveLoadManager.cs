@@ -141,16 +141,16 @@ public class SaveLoadManager : MonoBehaviour {
         // Stored as 1 or 0, and only 1 reads as true. With no key, the flag keeps the default set
         // in Settings.
         if (PlayerPrefs.HasKey("Sounds" + save_version)) {
-            Settings.sounds = PlayerPrefs.GetInt("Sounds" + save_version) == 1 ? true : false;
+            Settings.sounds = PlayerPrefs.GetInt("Sounds" + save_version) == 1;
         }
         if (PlayerPrefs.HasKey("Music" + save_version)) {
-            Settings.music = PlayerPrefs.GetInt("Music" + save_version) == 1 ? true : false;
+            Settings.music = PlayerPrefs.GetInt("Music" + save_version) == 1;
         }
         if (PlayerPrefs.HasKey("Effects" + save_version)) {
-            Settings.effects = PlayerPrefs.GetInt("Effects" + save_version) == 1 ? true : false;
+            Settings.effects = PlayerPrefs.GetInt("Effects" + save_version) == 1;
         }
         if (PlayerPrefs.HasKey("Vibr" + save_version)) {
-            Settings.vibration = PlayerPrefs.GetInt("Vibr" + save_version) == 1 ? true : false;
+            Settings.vibration = PlayerPrefs.GetInt("Vibr" + save_version) == 1;
         }
         // Runs after the flags are loaded, so the switcher labels match them.
         _game_manager.InitSettingSwitchers();

@@ -10,16 +10,16 @@ public class SettingComponent : MonoBehaviour {
     void Update() {
         switch(setting) {
             case Settings.Setting.SOUNDS:
-            obj.SetActive(Settings.sounds ? true : false);
+            obj.SetActive(Settings.sounds);
             break;
             case Settings.Setting.MUSIC:
-            obj.SetActive(Settings.music ? true : false);
+            obj.SetActive(Settings.music);
             break;
             case Settings.Setting.EFFECTS:
-            obj.SetActive(Settings.effects ? true : false);
+            obj.SetActive(Settings.effects);
             break;
             default:
-            obj.SetActive(Settings.vibration ? true : false);
+            obj.SetActive(Settings.vibration);
             break;
         }
     }
