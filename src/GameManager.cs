@@ -219,9 +219,8 @@ public class GameManager : MonoBehaviour
 			data["name"] = player_name;
 			data["map"] = track_choose.tracks[map_id].time.ToString();
 			data["socket"] = socket_id;
-			// The track time goes through ToString and back to float; for a time of 60 this gives
-			// race_time 60, which also sets the progress bar maximum.
-			race_time = float.Parse(track_choose.tracks[map_id].time.ToString());
+			// For a time of 60 this gives race_time 60, which also sets the progress bar maximum.
+			race_time = track_choose.tracks[map_id].time;
 			lobby_screen.SetActive(true);
 			track_choose_screen.SetActive(false);
 			CustomDebug.PushDebug("joining...");
