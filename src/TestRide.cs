@@ -110,13 +110,10 @@ public class TestRide : MonoBehaviour {
         game_manager.cars.Sort((_car1, _car2) => _car2.transform.position.x.CompareTo(_car1.transform.position.x));
 
         if (Connection.CheckConnection()) {
-            int coins = 0;
             // place_infos needs at least as many entries as there are cars.
             for (int i = 0; i < game_manager.cars.Count; i++) {
                 game_manager.place_infos[i].ShowInfo(i + 1, game_manager.cars[i].player_name, Mathf.RoundToInt(game_manager.cars[i].transform.position.x), 0, game_manager.cars[i] == game_manager.local_car);
                 if (game_manager.cars[i] == game_manager.local_car) {
-                    coins = 0;
-
                     if (i == 0) { //winner
                         game_manager.place_text.text = "1st";
                     } else if (i == 1) { //2d place
@@ -129,7 +126,7 @@ public class TestRide : MonoBehaviour {
                     }
                 }
             }
-            GetComponent<CoinsTest>().SetReward(coins);
+            GetComponent<CoinsTest>().SetReward(0);
             game_manager.win_screen.SetActive(true);
             GetComponent<Ads>().ShowBanner();
         }
