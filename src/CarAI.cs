@@ -11,10 +11,7 @@ public class CarAI : Car {
 
 	public override void Start () {
 		tap_time = 0;
-		name_text.text = player_name;
-		game_manager = FindObjectOfType<GameManager> ();
-		garage_controller = FindObjectOfType<Garage> ();
-		lights.SetActive (FindObjectOfType<TrackChoose>().choosen_track == 3 || game_manager.debug_level_id == 3);
+		base.Start ();
 	}
 
     public override void Update () {
